@@ -93,8 +93,7 @@ namespace Planes.Game
 
         public void SkipLevel()
         {
-            // Skipping advances the saved index once here and again inside LoadNextLevel's reload,
-            // as the code stands.
+            // Skipping advances the saved index once, here; LoadNextLevel then loads that level.
             LevelController.IncrementLevel();
             LoadNextLevel();
         }

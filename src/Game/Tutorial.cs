@@ -194,6 +194,8 @@ namespace Planes.Game
             Core.Game.LevelController.RestartTutorial();
             // Continuing after a tutorial crash always restarts at the second tier.
             SpawnSecondTier();
+            // No Begin runs here, so the restarted round is announced as a level start.
+            Core.Game.onLevelStarted();
         }
     }
 }

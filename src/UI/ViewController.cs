@@ -12,6 +12,7 @@ namespace Planes.UI
         [SerializeField] private LevelFinishedView resultScreen;
         [SerializeField] private LevelFailedView levelFailedView;
         [SerializeField] private StartView startView;
+        [SerializeField] private GameObject skipButton;
 
         private PauseButton pauseButton;
 
@@ -61,6 +62,8 @@ namespace Planes.UI
         private void OnLevelFailed()
         {
             LevelData levelData = Core.Game.LevelController.LvlData;
+            skipButton.SetActive(GameMaster.GamesLostInrow >= Core.CustomConfig.GamesLostToShowSkipButton
+                && levelData.LevelNumber >= Core.CustomConfig.MinLevelToShowSkipButton);
             levelFailedView.SetUp(ScoreController.LevelScore);
             levelFailedView.Activate();
         }

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using HFramework.Core.Settings;
 using Planes.CoreModules;
 using Planes.Game.Aircrafts;
 using Planes.GameInput;
@@ -96,16 +95,24 @@ namespace Planes.Game.Landing
             {
                 for (int j = 0; j < lightsAtOnce && i + j < lights.Count; j++)
                 {
-                    // The sweep never turns lights off, so after one pass every light stays on.
                     lights[i+j].TurnOn();
                 }
                 yield return new WaitForSeconds(lightsOffset);
+                // Each group goes dark as the sweep moves on, so every sweep is seen.
+                for (int j = 0; j < lightsAtOnce && i + j < lights.Count; j++)
+                {
+                    lights[i+j].TurnOff();
+                }
             }
         }
 
         private void StopLights()
         {
             StopAllCoroutines();
+            for (int i = 0; i < lights.Count; i++)
+            {
+                lights[i].TurnOff();
+            }
         }
 
         [ContextMenu("AddChildsToComponent")]

@@ -1,0 +1,8 @@
+namespace Planes.Game.Landing
+{
+    public enum LandStripType
+    {
+        Jet,
+        Helicopter
+    }
+}
