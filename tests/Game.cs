@@ -1,11 +1,10 @@
 using System.Diagnostics;
 using System.Globalization;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace Planes.Tests;
 
-/// <summary>The start, run as a player runs it: commands in, screens out.</summary>
+/// <summary>The start, run as a player runs it: a command in, the screen out.</summary>
 public sealed class Game : IDisposable
 {
     private readonly Process process;
@@ -17,20 +16,15 @@ public sealed class Game : IDisposable
     public Game(string save = null, string saveFile = null, string args = "")
     {
         ownsSaveFile = saveFile == null;
-        SaveFile = saveFile ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-        if (save != null)
+        SaveFile = saveFile ?? Path.GetTempFileName();
+        if (ownsSaveFile)
         {
-            File.WriteAllText(SaveFile, "{\"PlanesSave\":" + save + "}");
+            File.WriteAllText(SaveFile, "{\"PlanesSave\":" + (save ?? "{}") + "}");
         }
-        string example = Path.Combine(AppContext.BaseDirectory, "example.dll");
-        var info = new ProcessStartInfo("dotnet", $"\"{example}\" {args}")
-        {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true
-        };
+        var info = new ProcessStartInfo("dotnet", $"\"{AppContext.BaseDirectory}example.dll\" {args}") { RedirectStandardInput = true, RedirectStandardOutput = true };
         info.Environment["HAPI_SAVE"] = SaveFile;
         process = Process.Start(info);
-        Screen = Read();
+        Screen = args == "" ? Read() : "";
     }
 
     public string Do(params string[] commands)
@@ -43,42 +37,56 @@ public sealed class Game : IDisposable
         return Screen;
     }
 
-    public string Lines(string what) => string.Join("\n", Screen.Split('\n').Where(l => l.StartsWith(what)));
+    public string Do(string verb, float x, float y) => Do(FormattableString.Invariant($"{verb} {x} {y}"));
+
+    /// <summary>Closes standard input and reads the rest, as the spline demo wants.</summary>
+    public string Input(string lines)
+    {
+        process.StandardInput.Write(lines);
+        process.StandardInput.Close();
+        return process.StandardOutput.ReadToEnd();
+    }
 
     private string Read()
     {
-        var screen = new StringBuilder();
-        string line;
-        while (!string.IsNullOrEmpty(line = process.StandardOutput.ReadLine()))
-        {
-            screen.AppendLine(line);
-        }
-        return screen.ToString();
+        string screen = "";
+        for (string line; !string.IsNullOrEmpty(line = process.StandardOutput.ReadLine()); screen += line + "\n") { }
+        return screen;
     }
 
-    /// <summary>Type, position and heading of each plane in the air.</summary>
-    public List<(string Type, float X, float Y, float Dx, float Dy)> Planes => Parse(@"plane (\w+) \((\S+), (\S+)\) heading \((\S+), (\S+)\)");
+    public List<(string Type, float X, float Y, float Dx, float Dy)> Planes => Parse("plane");
 
-    /// <summary>Type, Snapper position and facing of each strip.</summary>
-    public List<(string Type, float X, float Y, float Dx, float Dy)> Strips => Parse(@"strip (\w+) snapper \((\S+), (\S+)\) facing \((\S+), (\S+)\)");
+    /// <summary>Each strip's type, Snapper position and facing.</summary>
+    public List<(string Type, float X, float Y, float Dx, float Dy)> Strips => Parse("strip");
 
-    private List<(string, float, float, float, float)> Parse(string pattern)
+    private List<(string, float, float, float, float)> Parse(string what)
     {
-        float F(Group g) => float.Parse(g.Value, CultureInfo.InvariantCulture);
-        return Regex.Matches(Screen, pattern)
-            .Select(m => (m.Groups[1].Value, F(m.Groups[2]), F(m.Groups[3]), F(m.Groups[4]), F(m.Groups[5])))
-            .ToList();
+        float F(Match m, int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+        return Regex.Matches(Screen, what + @" (\w+) \D*\((\S+), (\S+)\) \D+\((\S+), (\S+)\)")
+            .Select(m => (m.Groups[1].Value, F(m, 2), F(m, 3), F(m, 4), F(m, 5))).ToList();
     }
 
-    /// <summary>Draws a plane's path into its strip from the side the Snapper faces.</summary>
-    public void Guide((string Type, float X, float Y, float Dx, float Dy) plane, float side = 1)
+    /// <summary>Draws a plane's path into the strip of a type, coming from the side its Snapper faces.</summary>
+    public string Guide((string Type, float X, float Y, float Dx, float Dy) plane, string type = null)
     {
-        var strip = Strips.First(s => s.Type == plane.Type);
-        Do(F($"down {plane.X} {plane.Y}"), F($"move {strip.X + strip.Dx * side} {strip.Y + strip.Dy * side}"),
-            F($"move {strip.X + strip.Dx * side * 0.3f} {strip.Y + strip.Dy * side * 0.3f}"));
+        var strip = Strips.First(s => s.Type == (type ?? plane.Type));
+        Do("down", plane.X, plane.Y);
+        Do("move", strip.X + strip.Dx, strip.Y + strip.Dy);
+        return Do("move", strip.X + strip.Dx * 0.3f, strip.Y + strip.Dy * 0.3f);
     }
 
-    private static string F(FormattableString s) => s.ToString(CultureInfo.InvariantCulture);
+    /// <summary>Sends the first two planes at each other.</summary>
+    public string Crash()
+    {
+        var (a, b) = (Planes[0], Planes[1]);
+        Do("down", a.X, a.Y);
+        Do("move", b.X, b.Y);
+        Do("up");
+        Do("down", Planes[1].X, Planes[1].Y);
+        Do("move", a.X, a.Y);
+        Do("up");
+        return Do("wait 2");
+    }
 
     public void Dispose()
     {
