@@ -67,7 +67,7 @@ for (string line; (line = Console.ReadLine()) != null; Print())
                 Run(1);
             }
             break;
-        default: Console.WriteLine("play next continue skip pause resume god | wait S | down X Y | move X Y | up"); break;
+        default: Console.WriteLine("commands: play next continue skip pause resume god wait down move up"); break;
     }
 }
 

@@ -10,7 +10,7 @@ namespace HFramework.API
 {
     public static class HApi
     {
-        /// <summary>The save file; the HAPI_SAVE environment variable points it elsewhere.</summary>
+        // The save file; the HAPI_SAVE environment variable points it elsewhere.
         public static string SaveFile = Environment.GetEnvironmentVariable("HAPI_SAVE") ?? "save.json";
         private static int currentScore;
 

@@ -46,7 +46,7 @@ public static class Mathf
     public static int RoundToInt(float f) => (int)Math.Round(f);
 }
 
-/// <summary>Seeded, so that runs repeat.</summary>
+// Seeded, so that runs repeat.
 public static class Random
 {
     private static readonly System.Random random = new System.Random(1);
@@ -65,7 +65,7 @@ public static class Handheld
     public static void Vibrate() => vibrations++;
 }
 
-/// <summary>Mouse button 0 and its screen position, set by the host.</summary>
+// Mouse button 0 and its screen position, set by the host.
 public static class Input
 {
     public static Vector3 mousePosition;
@@ -98,7 +98,7 @@ public class Object
 
     public static T FindObjectOfType<T>() where T : Object => Engine.Live().OfType<T>().FirstOrDefault();
 
-    /// <summary>Destroys a GameObject with its children, at once.</summary>
+    // Destroys a GameObject with its children, at once.
     public static void Destroy(Object obj)
     {
         var root = (GameObject)obj;
@@ -119,7 +119,7 @@ public class Object
         }
     }
 
-    /// <summary>Clones the object's GameObject with its children; serialized fields that point inside it point at the clone.</summary>
+    // Clones the object's GameObject with its children; serialized fields that point inside it point at the clone.
     public static T Instantiate<T>(T original) where T : Object
     {
         var map = new Dictionary<Object, Object>();
@@ -128,7 +128,7 @@ public class Object
         {
             for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo f in t.GetFields(Engine.All))
                 {
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
@@ -235,7 +235,7 @@ public class Component : Object
     public T GetComponentInParent<T>() => transform.parent == null || GetComponent<T>() != null ? GetComponent<T>() : transform.parent.GetComponentInParent<T>();
 }
 
-/// <summary>Position and a turn about z; children move and turn with their parent.</summary>
+// Position and a turn about z; children move and turn with their parent.
 public class Transform : Component
 {
     internal readonly List<Transform> children = new List<Transform>();
@@ -281,7 +281,6 @@ public class MonoBehaviour : Component
     internal bool awoken, enabledNow, started;
     internal readonly List<Routine> routines = new List<Routine>();
 
-    /// <summary>Runs the routine to its first yield at once, then on from frame to frame.</summary>
     public Coroutine StartCoroutine(IEnumerator routine)
     {
         var r = new Routine { body = routine };
@@ -299,7 +298,7 @@ internal class Routine
     public float wait;
 }
 
-/// <summary>Orthographic, looking down z at its position.</summary>
+// Orthographic, looking down z at its position.
 public class Camera : MonoBehaviour
 {
     public float orthographicSize = 5;
@@ -333,9 +332,10 @@ public class CircleCollider2D : Collider2D
 
 public class Collision2D { }
 
-/// <summary>The host's side: loading a scene, prefabs and running frames.</summary>
+// The host's side: loading a scene, prefabs and running frames.
 public static class Engine
 {
+    internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static bool loading;
     private static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -343,7 +343,7 @@ public static class Engine
     internal static IEnumerable<Component> Live() =>
         objects.Where(g => g.InPlay && g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.destroyed).ToList();
 
-    /// <summary>Builds a scene as Unity's loader does: every object first, then Awake and OnEnable.</summary>
+    // Builds a scene as Unity's loader does: every object first, then Awake and OnEnable.
     public static void Load(Action build)
     {
         loading = true;
@@ -352,7 +352,7 @@ public static class Engine
         foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToList()) Awaken(g);
     }
 
-    /// <summary>Takes a root object out of play, as a prefab asset.</summary>
+    // Takes a root object out of play, as a prefab asset.
     public static GameObject Prefab(GameObject go)
     {
         go.isAsset = true;
@@ -378,7 +378,7 @@ public static class Engine
         Input.wasHeld = Input.mouseHeld;
     }
 
-    /// <summary>A pair of circles that starts to overlap: trigger messages when either is a trigger, else collision ones.</summary>
+    // A pair of circles that starts to overlap: trigger messages when either is a trigger, else collision ones.
     private static void Physics()
     {
         List<Collider2D> colliders = Live().OfType<Collider2D>().ToList();
@@ -408,7 +408,7 @@ public static class Engine
     {
         for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
         {
-            MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            MethodInfo m = t.GetMethod(message, All);
             if (m != null) return m.Invoke(b, m.GetParameters().Length == 0 ? null : args);
         }
         return null;

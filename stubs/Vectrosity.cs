@@ -7,13 +7,12 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-    public enum LineType { Continuous, Discrete }
+    public enum LineType { Continuous }
 
-    public enum Joins { Weld, Fill, None }
+    public enum Joins { Weld }
 
     public class VectorLine
     {
-        public string name;
         public int drawStart, drawEnd;
         public float textureScale;
         public int endPointsUpdate;
@@ -23,13 +22,11 @@ namespace Vectrosity
 
         public VectorLine(string name, List<Vector2> points, Texture texture, float width, LineType lineType, Joins joins)
         {
-            this.name = name;
             points2 = points;
         }
 
         public VectorLine(string name, List<Vector3> points, float width)
         {
-            this.name = name;
             points3 = points;
         }
 
@@ -44,7 +41,7 @@ namespace Vectrosity
         public void MakeSpline(Vector2[] splinePoints, int segments, bool loop) =>
             MakeSpline(splinePoints.Select(p => (Vector3)p).ToArray(), segments, loop);
 
-        /// <summary>Fills the line with segments + 1 points of a Catmull-Rom curve through every given point.</summary>
+        // Fills the line with segments + 1 points of a Catmull-Rom curve through every given point.
         public void MakeSpline(Vector3[] splinePoints, int segments, bool loop)
         {
             int n = splinePoints.Length, spans = loop ? n : n - 1;
@@ -63,7 +60,7 @@ namespace Vectrosity
             }
         }
 
-        /// <summary>The point at fraction f of the line's length.</summary>
+        // The point at fraction f of the line's length.
         public Vector3 GetPoint3D01(float f)
         {
             float length = 0;

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace Planes.Tests;
 
-/// <summary>The start, run as a player runs it: a command in, the screen out.</summary>
+// The start, run as a player runs it: a command in, the screen out.
 public sealed class Game : IDisposable
 {
     private readonly Process process;
@@ -39,7 +39,7 @@ public sealed class Game : IDisposable
 
     public string Do(string verb, float x, float y) => Do(FormattableString.Invariant($"{verb} {x} {y}"));
 
-    /// <summary>Closes standard input and reads the rest, as the spline demo wants.</summary>
+    // Closes standard input and reads the rest, as the spline demo wants.
     public string Input(string lines)
     {
         process.StandardInput.Write(lines);
@@ -56,7 +56,6 @@ public sealed class Game : IDisposable
 
     public List<(string Type, float X, float Y, float Dx, float Dy)> Planes => Parse("plane");
 
-    /// <summary>Each strip's type, Snapper position and facing.</summary>
     public List<(string Type, float X, float Y, float Dx, float Dy)> Strips => Parse("strip");
 
     private List<(string, float, float, float, float)> Parse(string what)
@@ -66,16 +65,16 @@ public sealed class Game : IDisposable
             .Select(m => (m.Groups[1].Value, F(m, 2), F(m, 3), F(m, 4), F(m, 5))).ToList();
     }
 
-    /// <summary>Draws a plane's path into the strip of a type, coming from the side its Snapper faces.</summary>
-    public string Guide((string Type, float X, float Y, float Dx, float Dy) plane, string type = null)
+    // Draws a plane's path into its strip, coming from the side the Snapper faces.
+    public string Guide((string Type, float X, float Y, float Dx, float Dy) plane)
     {
-        var strip = Strips.First(s => s.Type == (type ?? plane.Type));
+        var strip = Strips.First(s => s.Type == plane.Type);
         Do("down", plane.X, plane.Y);
         Do("move", strip.X + strip.Dx, strip.Y + strip.Dy);
         return Do("move", strip.X + strip.Dx * 0.3f, strip.Y + strip.Dy * 0.3f);
     }
 
-    /// <summary>Sends the first two planes at each other.</summary>
+    // Sends the first two planes at each other.
     public string Crash()
     {
         var (a, b) = (Planes[0], Planes[1]);

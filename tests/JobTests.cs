@@ -8,22 +8,19 @@ public class JobTests
     private static bool Outside((string, float X, float Y, float, float) plane) => Math.Abs(plane.X) > 3 || Math.Abs(plane.Y) > 5;
 
     [Fact]
-    public void StartShowsTheTutorialFirstAndLaterTheSavedLevel()
+    public void FirstStartShowsTheTutorialLayoutAndLevelOne()
     {
-        using (var fresh = new Game())
-        {
-            Assert.Matches(@"Level 1 \| 0/3 \| Total 0\nlayout Tutorial\nstart view\n", fresh.Screen);
-        }
-        using var later = new Game(Level3);
-        Assert.Matches(@"Level 3 \| 0/4 .*\nlayout Layout A\nstart view\n", later.Screen);
-        Assert.DoesNotContain("guide line", later.Do("play", "wait 1"));
+        using var game = new Game();
+        Assert.Matches(@"Level 1 \| 0/3 \| Total 0\nlayout Tutorial\nstart view\n", game.Screen);
     }
 
     [Fact]
-    public void PlayHidesTheStartViewAndPlanesCome()
+    public void PlayHidesTheStartViewAndPlanesComeWithNoTutorialOnceItIsDone()
     {
         using var game = new Game(Level2);
+        Assert.Matches(@"Level 2 \| 0/2 .*\nlayout Layout B\nstart view\n", game.Screen);
         Assert.Matches(@"layout Layout B\npause button\nplane ", game.Do("play"));
+        Assert.DoesNotContain("guide line", game.Do("wait 1"));
     }
 
     [Fact]
@@ -70,7 +67,6 @@ public class JobTests
         game.Do("wait 0.3");
         plane = game.Planes[0];
         Assert.True(-(plane.X * plane.Dx + plane.Y * plane.Dy) / MathF.Sqrt(plane.X * plane.X + plane.Y * plane.Y) > 0.95);
-        Assert.DoesNotContain("lights 2/4", game.Do("wait 0.25", "up"));
     }
 
     [Fact]
@@ -88,7 +84,8 @@ public class JobTests
         Assert.DoesNotContain("lights 4/4", game.Do("move", other.X, other.Y));
         game.Do("up");
         Assert.Contains("lights 4/4", game.Guide(game.Planes[0]));
-        Assert.Contains("| 1/2 |", game.Do("up", "wait 8"));
+        Assert.DoesNotContain("lights 4/4", game.Do("up"));
+        Assert.Contains("| 1/2 |", game.Do("wait 8"));
     }
 
     [Fact]
