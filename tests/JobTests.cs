@@ -164,7 +164,7 @@ public class JobTests
         Assert.DoesNotContain("guide line", game.Screen);
         game.Crash();
         game.Do("continue");
-        Assert.Matches(@"pause button\nplane Jet \(-2.00, 4.00\) .*\nplane Jet \(2.00, 4.00\)", game.Screen);
+        Assert.Matches(@"layout Tutorial\npause button\nplane Jet \(-2.00, 4.00\) .*\nplane Jet \(2.00, 4.00\)", game.Screen);
         game.Guide(game.Planes[0]);
         game.Do("up", "wait 1");
         game.Guide(game.Planes[1]);
