@@ -370,7 +370,7 @@ public static class Engine
             b.started = true;
             if (Send(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
         }
-        foreach (MonoBehaviour b in Live().OfType<MonoBehaviour>()) if (b.enabledNow) Send(b, "Update");
+        foreach (MonoBehaviour b in Live().OfType<MonoBehaviour>()) if (b.started && b.enabledNow) Send(b, "Update");
         foreach (var (b, r) in pending)
         {
             if (b.routines.Contains(r) && (r.wait -= deltaTime) <= 1e-4f) Step(b, r);
