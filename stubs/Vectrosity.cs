@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-    public enum LineType { Continuous }
+    public enum LineType { Continuous, Discrete }
 
     public enum Joins { Weld }
 
@@ -19,15 +19,17 @@ namespace Vectrosity
         public Color color { get; private set; } = new Color(1, 1, 1, 1);
         private readonly List<Vector2> points2;
         private readonly List<Vector3> points3;
+        private readonly int step;
 
         public VectorLine(string name, List<Vector2> points, Texture texture, float width, LineType lineType, Joins joins)
         {
             points2 = points;
         }
 
-        public VectorLine(string name, List<Vector3> points, float width)
+        public VectorLine(string name, List<Vector3> points, float width, LineType lineType = LineType.Discrete)
         {
             points3 = points;
+            step = lineType == LineType.Discrete ? 2 : 1;
         }
 
         public void SetColor(Color newColor) => color = newColor;
@@ -60,13 +62,13 @@ namespace Vectrosity
             }
         }
 
-        // The point at fraction f of the line's length.
+        // The point at fraction f of the line's length; a discrete line has only the pieces of its pairs.
         public Vector3 GetPoint3D01(float f)
         {
             float length = 0;
-            for (int i = 1; i < points3.Count; i++) length += Vector3.Distance(points3[i - 1], points3[i]);
+            for (int i = 1; i < points3.Count; i += step) length += Vector3.Distance(points3[i - 1], points3[i]);
             float left = Math.Clamp(f, 0, 1) * length;
-            for (int i = 1; i < points3.Count; i++)
+            for (int i = 1; i < points3.Count; i += step)
             {
                 float piece = Vector3.Distance(points3[i - 1], points3[i]);
                 if (left <= piece && piece > 0) return points3[i - 1] + (points3[i] - points3[i - 1]) * (left / piece);

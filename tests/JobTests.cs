@@ -99,15 +99,14 @@ public class JobTests
             game.Guide(game.Planes[0]);
             game.Do("up", "wait 8");
         }
-        // Bonus (2 + 2) / 2 + 0.5 = 2.5 rounds to even.
-        Assert.Contains("result view: level 2, landed 2, bonus 2\n", game.Do("wait 5"));
-        Assert.Contains("Total 14", game.Screen);
+        Assert.Contains("result view: level 2, landed 2, bonus 3\n", game.Do("wait 5"));
+        Assert.Contains("Total 15", game.Screen);
         Assert.Empty(game.Planes);
         Assert.Contains("\"CurrentLevelIndex\":2", File.ReadAllText(game.SaveFile));
-        Assert.Contains("\"BestScore\":14", File.ReadAllText(game.SaveFile));
+        Assert.Contains("\"BestScore\":15", File.ReadAllText(game.SaveFile));
         using (var restarted = new Game(saveFile: game.SaveFile))
         {
-            Assert.Matches(@"Level 3 \| 0/4 \| Total 14\nlayout Layout A\n", restarted.Screen);
+            Assert.Matches(@"Level 3 \| 0/4 \| Total 15\nlayout Layout A\n", restarted.Screen);
         }
         Assert.Matches(@"Level 3 \| 0/4 .*\nlayout Layout A\npause button\nplane ", game.Do("next"));
     }

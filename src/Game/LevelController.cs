@@ -112,9 +112,9 @@ namespace Planes.Game
 
         /// <summary>
         /// Rounds up half of quota plus level number; e.g. 5 planes on level 3 gives (5+3)/2+0.5 =
-        /// 4.5, rounding to 4 because RoundToInt rounds halves to even.
+        /// 4.5, rounding up to 5.
         /// </summary>
-        public int LevelBonus => Mathf.RoundToInt((aircraftsToLandCount + LevelNumber) / 2f + 0.5f);
+        public int LevelBonus => (int)Math.Round((aircraftsToLandCount + LevelNumber) / 2f + 0.5f, MidpointRounding.AwayFromZero);
         public int LevelNumber => levelIdx + 1;
 
         public int AircraftsToLandCount => aircraftsToLandCount;

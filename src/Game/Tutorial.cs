@@ -93,6 +93,17 @@ namespace Planes.Game
             Destroy(gameObject);
         }
 
+        private void OnDestroy()
+        {
+            if (Core.Instance != null)
+            {
+                InputController inp = Core.GameInput;
+                inp.OnAircraftTouched -= OnAircraftTouched;
+                inp.OnAircraftOnTarget -= OnAircraftOntarget;
+                inp.OnAircraftUntouched -= OnAircraftUntouched;
+            }
+        }
+
 		private void OnAircraftOntarget(Aircraft aircraft)
 		{
 			aircraft.AutoPilot.ResumeMovement();

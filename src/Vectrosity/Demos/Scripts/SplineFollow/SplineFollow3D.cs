@@ -25,7 +25,7 @@ namespace Vectrosity.Demos.Scripts.SplineFollow
                     break;
                 splinePoints.Add(obj.transform.position);
             }
-            var line = new VectorLine("Spline", new List<Vector3>(segments + 1), 2.0f);
+            var line = new VectorLine("Spline", new List<Vector3>(segments + 1), 2.0f, LineType.Continuous);
             line.MakeSpline(splinePoints.ToArray(), segments, doLoop);
             line.Draw3D();
             do
