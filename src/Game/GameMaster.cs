@@ -19,7 +19,7 @@ namespace Planes.Game
         /// Static so the count survives scene reloads; GameOver raises it and FinishLevel resets it
         /// to zero.
         /// </summary>
-        public static int GamesLostInrow = 0;
+        public static int GamesLostInRow = 0;
         public UnityAction onLevelFinished;
         public UnityAction onLevelStarted;
         public UnityAction onLevelFailed;
@@ -158,7 +158,7 @@ namespace Planes.Game
         private void FinishLevel()
         {
             onLevelFinished.Invoke();
-            GamesLostInrow = 0;
+            GamesLostInRow = 0;
             LevelController.IncrementLevel();
             // Stops spawning before freezing the planes left in the air.
             StopAllCoroutines();
@@ -188,7 +188,7 @@ namespace Planes.Game
                 ATC.AircraftsInAir[i].AutoPilot.StopMovement();
             }
             SoundController.Instance.PlaySound(SoundType.Crash);
-            GamesLostInrow++;
+            GamesLostInRow++;
             Core.Instance.LoseGame();
         }
 

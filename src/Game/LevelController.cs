@@ -22,12 +22,12 @@ namespace Planes.Game
 
         public void LoadNextLevel()
         {
-            Destroylevel();
+            DestroyLevel();
 
             LoadCurrentLevel();
         }
 
-        private void Destroylevel()
+        private void DestroyLevel()
         {
             Core.LevelSpawner.DestroyLevel();
             // Planes are walked backwards because Despawn may remove them from AircraftsInAir.
@@ -51,8 +51,8 @@ namespace Planes.Game
 
         public void RestartLevel()
         {
-            Destroylevel();
-            // Destroylevel already despawns planes, so this second pass only catches ones that
+            DestroyLevel();
+            // DestroyLevel already despawns planes, so this second pass only catches ones that
             // remain.
             DespawnAircrafts();
             LoadCurrentLevel();
@@ -72,7 +72,7 @@ namespace Planes.Game
 
         public void RestartTutorial()
         {
-            Destroylevel();
+            DestroyLevel();
             DespawnAircrafts();
             LoadTutorialLevel();
         }
@@ -90,9 +90,9 @@ namespace Planes.Game
         }
 
 
-        private void LoadLevel(int levelidx)
+        private void LoadLevel(int levelIdx)
         {
-            LoadLevel(Core.LevelsAsset.GetLevel(levelidx));
+            LoadLevel(Core.LevelsAsset.GetLevel(levelIdx));
         }
 
         private void LoadLevel(LevelEnvironmentData level)

@@ -51,7 +51,7 @@ namespace Planes.Game
 			InputController inp = Core.GameInput;
 
             inp.OnAircraftTouched += OnAircraftTouched;
-            inp.OnAircraftOnTarget += OnAircraftOntarget;
+            inp.OnAircraftOnTarget += OnAircraftOnTarget;
             inp.OnAircraftUntouched += OnAircraftUntouched;
 			InitLine();
 		}
@@ -99,12 +99,12 @@ namespace Planes.Game
             {
                 InputController inp = Core.GameInput;
                 inp.OnAircraftTouched -= OnAircraftTouched;
-                inp.OnAircraftOnTarget -= OnAircraftOntarget;
+                inp.OnAircraftOnTarget -= OnAircraftOnTarget;
                 inp.OnAircraftUntouched -= OnAircraftUntouched;
             }
         }
 
-		private void OnAircraftOntarget(Aircraft aircraft)
+		private void OnAircraftOnTarget(Aircraft aircraft)
 		{
 			aircraft.AutoPilot.ResumeMovement();
 			InputController inp = Core.GameInput;

@@ -62,7 +62,7 @@ namespace Planes.UI
         private void OnLevelFailed()
         {
             LevelData levelData = Core.Game.LevelController.LvlData;
-            skipButton.SetActive(GameMaster.GamesLostInrow >= Core.CustomConfig.GamesLostToShowSkipButton
+            skipButton.SetActive(GameMaster.GamesLostInRow >= Core.CustomConfig.GamesLostToShowSkipButton
                 && levelData.LevelNumber >= Core.CustomConfig.MinLevelToShowSkipButton);
             levelFailedView.SetUp(ScoreController.LevelScore);
             levelFailedView.Activate();
