@@ -20,9 +20,9 @@ namespace Planes.Game.Landing
 
         private void Awake()
         {
-            Snapper enter = GetComponentInChildren<Snapper>();
+            Snapper snapper = GetComponentInChildren<Snapper>();
             // Throws in Awake if no Snapper child exists.
-            enter.onSnap += OnFingerInStrip;
+            snapper.onSnap += OnFingerInStrip;
         }
 
         private void OnFingerInStrip(Finger finger)
